@@ -984,9 +984,8 @@ namespace Velbetor {
             pDesc = ((sbyte*) Module1.malloc(descr_len));
             int retVal;
             retVal = ((int) get_camera_description_wrap(camera, pDesc, descr_len));
-            // desc is assigned whatever the return value is, so on failure it holds whatever the
-            // buffer contained.
-            desc = new String(pDesc);
+            // A failed call leaves the buffer unwritten, so desc is then empty.
+            desc = retVal == 0 ? new String(pDesc) : "";
             Module1.free( ((void*) pDesc));
             return ((uint) retVal);
         }
