@@ -991,6 +991,86 @@ namespace Velbetor {
         }
         
         /// <summary>
+        /// Managed entry point for setup_capture. cam and adj are copied to the native layouts;
+        /// the library writes the frame size to buff_size.
+        /// </summary>
+        public unsafe static uint setup_capture(uint capture, CAM_OPERATION_MODES cam_mode, double rate, ref CAM_WINDOW cam, int res, double integration_time, double gain, CAM_CAPTURE_TYPES capture_type, CAM_FORMAT_TYPES cam_format, ref int buff_size, ref CAPTURE_IMAGE_ADJUSTMENT adj) {
+            nativeCamlib.CAM_WINDOW nativeCam;
+            nativeCamlib.CAPTURE_IMAGE_ADJUSTMENT nativeAdj;
+            convertManagedToNative(ref cam, &nativeCam);
+            convertManagedToNative(ref adj, &nativeAdj);
+            fixed (int* pBuffSize = &buff_size) {
+                return setup_capture_wrap(capture, cam_mode, rate, &nativeCam, res, integration_time, gain, capture_type, cam_format, pBuffSize, &nativeAdj);
+            }
+        }
+        
+        public unsafe static uint setup_timer_capture(uint capture, double rate, ref DEST_WINDOW dest, CAM_OPERATION_MODES cam_mode, ref CAM_WINDOW cam, int res, double integration_time, double gain, ref CAPTURE_IMAGE_ADJUSTMENT adj) {
+            nativeCamlib.DEST_WINDOW nativeDest;
+            nativeCamlib.CAM_WINDOW nativeCam;
+            nativeCamlib.CAPTURE_IMAGE_ADJUSTMENT nativeAdj;
+            convertManagedToNative(ref dest, &nativeDest);
+            convertManagedToNative(ref cam, &nativeCam);
+            convertManagedToNative(ref adj, &nativeAdj);
+            return setup_timer_capture_wrap(capture, rate, &nativeDest, cam_mode, &nativeCam, res, integration_time, gain, &nativeAdj);
+        }
+        
+        public unsafe static uint start_capture_render(uint capture, ref DEST_WINDOW dest) {
+            nativeCamlib.DEST_WINDOW nativeDest;
+            convertManagedToNative(ref dest, &nativeDest);
+            return start_capture_render_wrap(capture, &nativeDest);
+        }
+        
+        public unsafe static uint set_capture_render_config(uint capture, ref CAPTURE_RENDER_CONFIG config) {
+            nativeCamlib.CAPTURE_RENDER_CONFIG nativeConfig;
+            convertManagedToNative(ref config, &nativeConfig);
+            return set_capture_render_config_wrap(capture, &nativeConfig);
+        }
+        
+        public unsafe static uint get_capture_render_config(uint capture, ref CAPTURE_RENDER_CONFIG config) {
+            nativeCamlib.CAPTURE_RENDER_CONFIG nativeConfig;
+            uint retVal = get_capture_render_config_wrap(capture, &nativeConfig);
+            convertNativeToManaged(ref config, &nativeConfig);
+            return retVal;
+        }
+        
+        public unsafe static uint get_capture_params(uint capture, ref CAPTURE_REQUIREMENT_PARAMS @params) {
+            nativeCamlib.CAPTURE_REQUIREMENT_PARAMS nativeParams;
+            uint retVal = get_capture_params_wrap(capture, &nativeParams);
+            convertNativeToManaged(ref @params, &nativeParams);
+            return retVal;
+        }
+        
+        /// <summary>
+        /// Returns 1 when a new frame has come, and info then describes it.
+        /// </summary>
+        public unsafe static uint capture_occured(uint capture, ref CAPTURE_FRAME_INFO info) {
+            nativeCamlib.CAPTURE_FRAME_INFO nativeInfo;
+            uint retVal = capture_occured_wrap(capture, &nativeInfo);
+            convertNativeToManaged(ref info, &nativeInfo);
+            return retVal;
+        }
+        
+        public unsafe static uint get_frame_info(uint capture, ref CAPTURE_FRAME_INFO info) {
+            nativeCamlib.CAPTURE_FRAME_INFO nativeInfo;
+            uint retVal = get_frame_info_wrap(capture, &nativeInfo);
+            convertNativeToManaged(ref info, &nativeInfo);
+            return retVal;
+        }
+        
+        /// <summary>
+        /// buffer must hold at least the capture's frame_size bytes.
+        /// </summary>
+        public unsafe static uint copy_capture_buffer(uint capture, byte[] buffer, ref CAPTURE_FRAME_INFO info) {
+            nativeCamlib.CAPTURE_FRAME_INFO nativeInfo;
+            uint retVal;
+            fixed (byte* pBuffer = buffer) {
+                retVal = copy_capture_buffer_wrap(capture, pBuffer, &nativeInfo);
+            }
+            convertNativeToManaged(ref info, &nativeInfo);
+            return retVal;
+        }
+        
+        /// <summary>
         /// Copies the auto exposure fields one by one; the pad and spare fields are not copied.
         /// exposure_mode is cast straight to the enum, so a value the enum does not name passes
         /// through as a bare number.
@@ -1051,6 +1131,74 @@ namespace Velbetor {
             managed.image_adjustment.greenColourAdjust.contrast = native->image_adjustment.greenColourAdjust.contrast;
             managed.image_adjustment.blueColourAdjust.brightness = native->image_adjustment.blueColourAdjust.brightness;
             managed.image_adjustment.blueColourAdjust.contrast = native->image_adjustment.blueColourAdjust.contrast;
+        }
+        
+        private static unsafe void convertManagedToNative(ref CAM_WINDOW managed, nativeCamlib.CAM_WINDOW* native) {
+            native->cx = managed.cx;
+            native->cy = managed.cy;
+            native->dx = managed.dx;
+            native->dy = managed.dy;
+        }
+        
+        private static unsafe void convertManagedToNative(ref CAPTURE_COLOUR_ADJUSTMENT managed, nativeCamlib.CAPTURE_COLOUR_ADJUSTMENT* native) {
+            native->contrast = managed.contrast;
+            native->brightness = managed.brightness;
+        }
+        
+        private static unsafe void convertManagedToNative(ref CAPTURE_IMAGE_ADJUSTMENT managed, nativeCamlib.CAPTURE_IMAGE_ADJUSTMENT* native) {
+            convertManagedToNative(ref managed.rgbColourAdjust, &native->rgbColourAdjust);
+            convertManagedToNative(ref managed.redColourAdjust, &native->redColourAdjust);
+            convertManagedToNative(ref managed.greenColourAdjust, &native->greenColourAdjust);
+            convertManagedToNative(ref managed.blueColourAdjust, &native->blueColourAdjust);
+            native->greyscale = managed.greyscale;
+        }
+        
+        private static unsafe void convertManagedToNative(ref DEST_WINDOW managed, nativeCamlib.DEST_WINDOW* native) {
+            native->hwnd = managed.hwnd;
+            native->ox = managed.ox;
+            native->oy = managed.oy;
+            native->dx = managed.dx;
+            native->dy = managed.dy;
+        }
+        
+        private static unsafe void convertManagedToNative(ref CAPTURE_RENDER_CONFIG managed, nativeCamlib.CAPTURE_RENDER_CONFIG* native) {
+            native->display_short_frames = managed.display_short_frames;
+        }
+        
+        private static unsafe void convertNativeToManaged(ref CAPTURE_RENDER_CONFIG managed, nativeCamlib.CAPTURE_RENDER_CONFIG* native) {
+            managed.display_short_frames = native->display_short_frames;
+        }
+        
+        /// <summary>
+        /// Copies the counts and all 255 bins; the pad and spare fields are not copied.
+        /// </summary>
+        private static unsafe void convertNativeToManaged(ref CAPTURE_HISTOGRAM managed, nativeCamlib.CAPTURE_HISTOGRAM* native) {
+            managed.total = native->total;
+            managed.sum = native->sum;
+            managed.min = native->min;
+            managed.max = native->max;
+            managed.mean = native->mean;
+            managed.clipped = native->clipped;
+            managed.bin = new Span<int>(native->bin, 255).ToArray();
+        }
+        
+        private static unsafe void convertNativeToManaged(ref CAPTURE_FRAME_INFO managed, nativeCamlib.CAPTURE_FRAME_INFO* native) {
+            convertNativeToManaged(ref managed.paramset, &native->paramset);
+            convertNativeToManaged(ref managed.auto_adjust, &native->auto_adjust);
+            convertNativeToManaged(ref managed.rgbHist, &native->rgbHist);
+            convertNativeToManaged(ref managed.redHist, &native->redHist);
+            convertNativeToManaged(ref managed.greenHist, &native->greenHist);
+            convertNativeToManaged(ref managed.blueHist, &native->blueHist);
+            managed.focus = native->focus;
+            managed.frame_number = native->frame_number;
+            managed.time_stamp = native->time_stamp;
+            managed.num_missed_pixels = native->num_missed_pixels;
+            managed.frame_quality = native->frame_quality;
+            managed.sync_valid = native->sync_valid;
+            managed.crc_errors = native->crc_errors;
+            managed.usb_errors = native->usb_errors;
+            managed.actual_rate = native->actual_rate;
+            managed.us_time_stamp = native->us_time_stamp;
         }
     }
 }

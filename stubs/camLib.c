@@ -47,6 +47,8 @@ typedef struct { unsigned char ch[10240]; } CAPTURE_FRAME_USER_DATA;
 typedef struct { char Description[32]; int vertical_flip; SPARES, spare9, spare10, spare11; } CAMERA_SETTINGS;
 
 #define NUM_CAMERAS 2
+enum { CAPTURE_REPEAT = 3, CAPTURE_CONTROL_TYPE_PLAY = 2, CAPTURE_CONTROL_TYPE_FRAME_ADVANCE = 3 };
+enum { CAM_RAW = 0, CAM_RGB32 = 1, CAM_RGB24 = 2, CAM_RGBBYTE = 20, CAM_RGBDOUBLE = 21, CAM_GREYBYTE = 22 };
 
 typedef struct {
     int id, max_capture_size;
@@ -62,6 +64,13 @@ typedef struct {
     int cursor_coordinates, cursor_type, cursor_x, cursor_y;
     unsigned cursor_colour;
     double cursor_angle;
+    CAPTURE_REQUIREMENT_PARAMS params;
+    DEST_WINDOW dest;
+    int rendering;
+    CAPTURE_RENDER_CONFIG render_config;
+    int frame_waiting;         /* a frame that capture_occured has not taken yet */
+    unsigned char *frame;      /* the last frame, info.paramset.frame_size bytes */
+    CAPTURE_FRAME_INFO info;   /* the last frame's info */
 } CAPTURE;
 
 static int is_open;
@@ -79,7 +88,8 @@ static CAPTURE *find_capture(unsigned handle) {
 
 static void drop_captures(void) {
     for (unsigned i = 0; i < num_captures; i++)
-        free(captures[i]);
+        if (captures[i])
+            free(captures[i]->frame), free(captures[i]);
     free(captures);
     captures = NULL;
     num_captures = 0;
@@ -152,6 +162,7 @@ unsigned free_capture(unsigned capture) {
     CAPTURE *c = find_capture(capture);
     if (!c)
         return 1;
+    free(c->frame);
     free(c);
     captures[capture - 1] = NULL;
     return 0;
@@ -162,6 +173,7 @@ unsigned reset_capture(unsigned capture) {
     if (!c)
         return 1;
     unsigned camera = c->camera;
+    free(c->frame);
     memset(c, 0, sizeof *c);
     c->camera = camera;
     return 0;
@@ -175,24 +187,224 @@ unsigned chain_capture(unsigned capture, int dest) {
     return 0;
 }
 
+static void count(CAPTURE_HISTOGRAM *h, int value) {
+    if (h->total == 0 || value < h->min)
+        h->min = value;
+    if (value > h->max)
+        h->max = value;
+    h->total++;
+    h->sum += value;
+    if (value == 255)
+        h->clipped++;
+    else
+        h->bin[value]++;
+}
+
+/* Writes one pixel in the capture's format: CAM_RAW as a 10-bit RGGB Bayer sample in two
+   bytes, CAM_RGB32 as 0, r, g, b, CAM_RGBBYTE as a, r, g, b, CAM_RGBDOUBLE as four doubles
+   a, r, g, b from 0 to 1, CAM_GREYBYTE as the mean of r, g and b. */
+static unsigned char *write_pixel(unsigned char *out, int cam_format, int x, int y, const int *rgb) {
+    switch (cam_format) {
+    case CAM_RAW: {
+        int sample = rgb[(x % 2) + (y % 2)] << 2;
+        *out++ = sample & 255;
+        *out++ = sample >> 8;
+        break;
+    }
+    case CAM_RGB32: case CAM_RGBBYTE:
+        *out++ = cam_format == CAM_RGB32 ? 0 : 255;
+        /* fall through */
+    case CAM_RGB24:
+        for (int k = 0; k < 3; k++)
+            *out++ = rgb[k];
+        break;
+    case CAM_RGBDOUBLE: {
+        double argb[4] = { 1.0, rgb[0] / 255.0, rgb[1] / 255.0, rgb[2] / 255.0 };
+        memcpy(out, argb, sizeof argb);
+        out += sizeof argb;
+        break;
+    }
+    case CAM_GREYBYTE:
+        *out++ = (rgb[0] + rgb[1] + rgb[2]) / 3;
+        break;
+    }
+    return out;
+}
+
+/* Makes the capture's next frame: 8-bit r, g, b per pixel in a pattern that moves with x, y
+   and the frame number, with its histograms. */
+static void make_frame(CAPTURE *c) {
+    CAPTURE_FRAME_INFO *info = &c->info;
+    CAPTURE_HISTOGRAM *hists[4] = { &info->redHist, &info->greenHist, &info->blueHist, &info->rgbHist };
+    int number = info->frame_number + 1;
+    memset(info, 0, sizeof *info);
+    info->paramset = c->params;
+    info->frame_number = number;
+    info->actual_rate = c->params.rate;
+    c->frame = realloc(c->frame, c->params.frame_size > 0 ? c->params.frame_size : 1);
+    unsigned char *out = c->frame;
+    for (int y = 0; y < c->params.cam.dy; y++)
+        for (int x = 0; x < c->params.cam.dx; x++) {
+            int rgb[3] = { (37 * x + 11 * y + 17 * number) & 255, (13 * x + 29 * y + 7 * number) & 255,
+                           (5 * x * y + 3 * number) & 255 };
+            for (int k = 0; k < 3; k++) {
+                count(hists[k], rgb[k]);
+                count(hists[3], rgb[k]);
+            }
+            out = write_pixel(out, c->params.cam_format, x, y, rgb);
+        }
+    for (int k = 0; k < 4; k++)
+        hists[k]->mean = hists[k]->total ? hists[k]->sum / hists[k]->total : 0;
+    c->frame_waiting = 1;
+}
+
 unsigned capture_control(unsigned capture, int control_type) {
     CAPTURE *c = find_capture(capture);
     if (!c)
         return 1;
     c->control = control_type;
+    if (control_type == CAPTURE_CONTROL_TYPE_FRAME_ADVANCE)
+        make_frame(c);
     return 0;
 }
 
 unsigned force_capture(unsigned capture) {
-    return find_capture(capture) ? 0 : 1;
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    make_frame(c);
+    return 0;
 }
 
 unsigned flush_capture_buffer(unsigned capture) {
-    return find_capture(capture) ? 0 : 1;
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    c->frame_waiting = 0;
+    return 0;
+}
+
+/* Returns 1 and fills info when a new frame is there, else 0. While playing, each call makes
+   a new frame. */
+unsigned capture_occured(unsigned capture, CAPTURE_FRAME_INFO *info) {
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 0;
+    if (c->control == CAPTURE_CONTROL_TYPE_PLAY)
+        make_frame(c);
+    if (!c->frame_waiting)
+        return 0;
+    c->frame_waiting = 0;
+    *info = c->info;
+    return 1;
+}
+
+unsigned get_frame_info(unsigned capture, CAPTURE_FRAME_INFO *info) {
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    *info = c->info;
+    return 0;
+}
+
+unsigned copy_capture_buffer(unsigned capture, unsigned char *buffer, CAPTURE_FRAME_INFO *info) {
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    if (c->frame)
+        memcpy(buffer, c->frame, c->info.paramset.frame_size);
+    *info = c->info;
+    return 0;
+}
+
+static int bytes_per_pixel(int cam_format) {
+    switch (cam_format) {
+    case CAM_RAW: return 2;
+    case CAM_RGB24: return 3;
+    case CAM_RGB32: case CAM_RGBBYTE: return 4;
+    case CAM_RGBDOUBLE: return 4 * sizeof(double);
+    case CAM_GREYBYTE: return 1;
+    }
+    return 0;
+}
+
+static void keep_setup(CAPTURE *c, int cam_mode, double rate, const CAM_WINDOW *cam, int res,
+                       double integration_time, double gain, int capture_type, int cam_format,
+                       const CAPTURE_IMAGE_ADJUSTMENT *adj) {
+    CAPTURE_REQUIREMENT_PARAMS *p = &c->params;
+    p->image_adjustment = *adj;
+    p->cam = *cam;
+    p->gain = gain;
+    p->integration_time = integration_time;
+    p->rate = rate;
+    p->cam_mode = cam_mode;
+    p->capture_type = capture_type;
+    p->cam_format = cam_format;
+    p->res = res;
+    p->frame_size = cam->dx * cam->dy * bytes_per_pixel(cam_format);
+}
+
+unsigned setup_capture(unsigned capture, int cam_mode, double rate, CAM_WINDOW *cam, int res,
+                       double integration_time, double gain, int capture_type, int cam_format,
+                       int *buff_size, CAPTURE_IMAGE_ADJUSTMENT *adj) {
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    keep_setup(c, cam_mode, rate, cam, res, integration_time, gain, capture_type, cam_format, adj);
+    *buff_size = c->params.frame_size;
+    return 0;
+}
+
+unsigned setup_timer_capture(unsigned capture, double rate, DEST_WINDOW *dest, int cam_mode,
+                             CAM_WINDOW *cam, int res, double integration_time, double gain,
+                             CAPTURE_IMAGE_ADJUSTMENT *adj) {
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    keep_setup(c, cam_mode, rate, cam, res, integration_time, gain, CAPTURE_REPEAT, CAM_RGB32, adj);
+    c->dest = *dest;
+    return 0;
+}
+
+unsigned get_capture_params(unsigned capture, CAPTURE_REQUIREMENT_PARAMS *params) {
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    *params = c->params;
+    return 0;
+}
+
+unsigned start_capture_render(unsigned capture, DEST_WINDOW *dest) {
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    c->dest = *dest;
+    c->rendering = 1;
+    return 0;
 }
 
 unsigned stop_capture_render(unsigned capture) {
-    return find_capture(capture) ? 0 : 1;
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    c->rendering = 0;
+    return 0;
+}
+
+unsigned set_capture_render_config(unsigned capture, CAPTURE_RENDER_CONFIG *config) {
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    c->render_config = *config;
+    return 0;
+}
+
+unsigned get_capture_render_config(unsigned capture, CAPTURE_RENDER_CONFIG *config) {
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    *config = c->render_config;
+    return 0;
 }
 
 unsigned capture_overlay(unsigned capture, int coordinate_type, int overlay_type, int bitmap_handle,
