@@ -1071,6 +1071,78 @@ namespace Velbetor {
         }
         
         /// <summary>
+        /// Returns the id of the camera whose description is desc, or 0 when none has it.
+        /// </summary>
+        public unsafe static uint get_camera_id(string desc) {
+            IntPtr pDesc = Marshal.StringToCoTaskMemUTF8(desc);
+            uint retVal = get_camera_id_wrap((sbyte*) pDesc);
+            Marshal.FreeCoTaskMem(pDesc);
+            return retVal;
+        }
+        
+        public unsafe static uint set_camera_description(uint camera, string desc) {
+            IntPtr pDesc = Marshal.StringToCoTaskMemUTF8(desc);
+            uint retVal = set_camera_description_wrap(camera, (sbyte*) pDesc);
+            Marshal.FreeCoTaskMem(pDesc);
+            return retVal;
+        }
+        
+        public unsafe static uint get_camera_settings(uint camera, ref CAMERA_SETTINGS settings) {
+            nativeCamlib.CAMERA_SETTINGS nativeSettings;
+            uint retVal = get_camera_settings_wrap(camera, &nativeSettings);
+            convertNativeToManaged(ref settings, &nativeSettings);
+            return retVal;
+        }
+        
+        public unsafe static uint set_camera_settings(uint camera, ref CAMERA_SETTINGS settings) {
+            nativeCamlib.CAMERA_SETTINGS nativeSettings;
+            convertManagedToNative(ref settings, &nativeSettings);
+            return set_camera_settings_wrap(camera, &nativeSettings);
+        }
+        
+        public unsafe static uint setup_auto_adjust(uint capture, ref CAPTURE_AUTO_ADJUST_PARAMS @params) {
+            nativeCamlib.CAPTURE_AUTO_ADJUST_PARAMS nativeParams;
+            convertManagedToNative(ref @params, &nativeParams);
+            return setup_auto_adjust_wrap(capture, &nativeParams);
+        }
+        
+        public unsafe static uint get_auto_adjust_params(uint capture, ref CAPTURE_AUTO_ADJUST_PARAMS @params) {
+            nativeCamlib.CAPTURE_AUTO_ADJUST_PARAMS nativeParams;
+            uint retVal = get_auto_adjust_params_wrap(capture, &nativeParams);
+            convertNativeToManaged(ref @params, &nativeParams);
+            return retVal;
+        }
+        
+        public unsafe static uint setup_sync(uint camera, uint sync, ref CAPTURE_SYNC_PARAMETERS @params) {
+            nativeCamlib.CAPTURE_SYNC_PARAMETERS nativeParams;
+            convertManagedToNative(ref @params, &nativeParams);
+            return setup_sync_wrap(camera, sync, &nativeParams);
+        }
+        
+        public unsafe static uint setup_colour_correction(uint capture, ref COLOUR_CORRECTION_PARAMS @params) {
+            nativeCamlib.COLOUR_CORRECTION_PARAMS nativeParams;
+            convertManagedToNative(ref @params, &nativeParams);
+            return setup_colour_correction_wrap(capture, &nativeParams);
+        }
+        
+        /// <summary>
+        /// Reads sz bytes of the current frame's user data into dest.ch, which gets a 10240-byte
+        /// array when it has none.
+        /// </summary>
+        public unsafe static uint read_current_capture_user_data(uint capture, ref CAPTURE_FRAME_USER_DATA dest, uint sz) {
+            nativeCamlib.CAPTURE_FRAME_USER_DATA nativeDest;
+            uint retVal = read_current_capture_user_data_wrap(capture, &nativeDest, sz);
+            convertNativeToManaged(ref dest, &nativeDest);
+            return retVal;
+        }
+        
+        public unsafe static uint write_current_capture_user_data(uint capture, ref CAPTURE_FRAME_USER_DATA src, uint sz) {
+            nativeCamlib.CAPTURE_FRAME_USER_DATA nativeSrc;
+            convertManagedToNative(ref src, &nativeSrc);
+            return write_current_capture_user_data_wrap(capture, &nativeSrc, sz);
+        }
+        
+        /// <summary>
         /// Copies the auto exposure fields one by one; the pad and spare fields are not copied.
         /// exposure_mode is cast straight to the enum, so a value the enum does not name passes
         /// through as a bare number.
@@ -1199,6 +1271,74 @@ namespace Velbetor {
             managed.usb_errors = native->usb_errors;
             managed.actual_rate = native->actual_rate;
             managed.us_time_stamp = native->us_time_stamp;
+        }
+        
+        /// <summary>
+        /// Description goes to the library as null-terminated UTF-8 text cut to 31 bytes.
+        /// </summary>
+        private static unsafe void convertManagedToNative(ref CAMERA_SETTINGS managed, nativeCamlib.CAMERA_SETTINGS* native) {
+            byte[] text = System.Text.Encoding.UTF8.GetBytes(managed.Description);
+            int length = Math.Min(text.Length, 31);
+            Marshal.Copy(text, 0, (IntPtr) native->Description, length);
+            native->Description[length] = 0;
+            native->vertical_flip = managed.vertical_flip;
+        }
+        
+        private static unsafe void convertNativeToManaged(ref CAMERA_SETTINGS managed, nativeCamlib.CAMERA_SETTINGS* native) {
+            managed.Description = new String(native->Description);
+            managed.vertical_flip = native->vertical_flip;
+        }
+        
+        private static unsafe void convertManagedToNative(ref CAPTURE_AUTO_EXPOSURE_PARAMS managed, nativeCamlib.CAPTURE_AUTO_EXPOSURE_PARAMS* native) {
+            native->flicker_frequency = managed.flicker_frequency;
+            native->nominal_gain = managed.nominal_gain;
+            native->min_gain = managed.min_gain;
+            native->max_gain = managed.max_gain;
+            native->nominal_integration_time = managed.nominal_integration_time;
+            native->min_integration_time = managed.min_integration_time;
+            native->max_integration_time = managed.max_integration_time;
+            native->gain_and_integration_time_ratio = managed.gain_and_integration_time_ratio;
+            native->exposure_mode = ((int)(managed.exposure_mode));
+            native->num_filter_frames = managed.num_filter_frames;
+        }
+        
+        private static unsafe void convertManagedToNative(ref CAPTURE_AUTO_ADJUST_PARAMS managed, nativeCamlib.CAPTURE_AUTO_ADJUST_PARAMS* native) {
+            convertManagedToNative(ref managed.exposure, &native->exposure);
+            native->adjust_mode = ((int)(managed.adjust_mode));
+            native->adjustment_type = ((int)(managed.adjustment_type));
+            native->min_threshold = managed.min_threshold;
+            native->max_threshold = managed.max_threshold;
+        }
+        
+        private static unsafe void convertManagedToNative(ref CAPTURE_SYNC_PARAMETERS managed, nativeCamlib.CAPTURE_SYNC_PARAMETERS* native) {
+            native->sync_type = ((int)(managed.sync_type));
+            native->invert_logic = managed.invert_logic;
+            native->Capture = managed.Capture;
+        }
+        
+        private static unsafe void convertManagedToNative(ref COLOUR_WEIGHT managed, nativeCamlib.COLOUR_WEIGHT* native) {
+            native->redcomp = managed.redcomp;
+            native->greencomp = managed.greencomp;
+            native->bluecomp = managed.bluecomp;
+        }
+        
+        private static unsafe void convertManagedToNative(ref COLOUR_CORRECTION_PARAMS managed, nativeCamlib.COLOUR_CORRECTION_PARAMS* native) {
+            native->correction_type = ((int)(managed.correction_type));
+            native->matrix.pixelscale = managed.matrix.pixelscale;
+            convertManagedToNative(ref managed.matrix.pixelred, &native->matrix.pixelred);
+            convertManagedToNative(ref managed.matrix.pixelgreen, &native->matrix.pixelgreen);
+            convertManagedToNative(ref managed.matrix.pixelblue, &native->matrix.pixelblue);
+        }
+        
+        private static unsafe void convertManagedToNative(ref CAPTURE_FRAME_USER_DATA managed, nativeCamlib.CAPTURE_FRAME_USER_DATA* native) {
+            managed.ch.CopyTo(new Span<byte>(native->ch, 10240));
+        }
+        
+        private static unsafe void convertNativeToManaged(ref CAPTURE_FRAME_USER_DATA managed, nativeCamlib.CAPTURE_FRAME_USER_DATA* native) {
+            if (managed.ch == null) {
+                managed.ch = new byte[10240];
+            }
+            new Span<byte>(native->ch, 10240).CopyTo(managed.ch);
         }
     }
 }

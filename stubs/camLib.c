@@ -48,12 +48,16 @@ typedef struct { char Description[32]; int vertical_flip; SPARES, spare9, spare1
 
 #define NUM_CAMERAS 2
 enum { CAPTURE_REPEAT = 3, CAPTURE_CONTROL_TYPE_PLAY = 2, CAPTURE_CONTROL_TYPE_FRAME_ADVANCE = 3 };
+enum { CAM_SYNC_OFF = 0, COLOUR_CORRECTION_ON = 1, USER_DATA_SIZE = 10240 };
 enum { CAM_RAW = 0, CAM_RGB32 = 1, CAM_RGB24 = 2, CAM_RGBBYTE = 20, CAM_RGBDOUBLE = 21, CAM_GREYBYTE = 22 };
 
 typedef struct {
     int id, max_capture_size;
     char descr[32];
+    int vertical_flip;
     unsigned short registers[256];
+    unsigned sync;
+    CAPTURE_SYNC_PARAMETERS sync_params;
 } CAMERA;
 
 typedef struct {
@@ -71,6 +75,9 @@ typedef struct {
     int frame_waiting;         /* a frame that capture_occured has not taken yet */
     unsigned char *frame;      /* the last frame, info.paramset.frame_size bytes */
     CAPTURE_FRAME_INFO info;   /* the last frame's info */
+    CAPTURE_AUTO_ADJUST_PARAMS auto_adjust;
+    COLOUR_CORRECTION_PARAMS colour_correction;
+    unsigned char user_data[USER_DATA_SIZE]; /* kept with the current frame */
 } CAPTURE;
 
 static int is_open;
@@ -231,6 +238,16 @@ static unsigned char *write_pixel(unsigned char *out, int cam_format, int x, int
     return out;
 }
 
+/* Each corrected value is pixelscale times the weighted sum of r, g and b, clamped to 0-255. */
+static void correct_colour(const COLOUR_MATRIX *m, int *rgb) {
+    const COLOUR_WEIGHT *weights[3] = { &m->pixelred, &m->pixelgreen, &m->pixelblue };
+    double r = rgb[0], g = rgb[1], b = rgb[2];
+    for (int k = 0; k < 3; k++) {
+        double v = m->pixelscale * (weights[k]->redcomp * r + weights[k]->greencomp * g + weights[k]->bluecomp * b);
+        rgb[k] = v < 0 ? 0 : v > 255 ? 255 : (int)(v + 0.5);
+    }
+}
+
 /* Makes the capture's next frame: 8-bit r, g, b per pixel in a pattern that moves with x, y
    and the frame number, with its histograms. */
 static void make_frame(CAPTURE *c) {
@@ -241,12 +258,17 @@ static void make_frame(CAPTURE *c) {
     info->paramset = c->params;
     info->frame_number = number;
     info->actual_rate = c->params.rate;
+    info->auto_adjust = c->auto_adjust;
+    info->sync_valid = cameras[c->camera - 1].sync_params.sync_type != CAM_SYNC_OFF;
+    memset(c->user_data, 0, sizeof c->user_data);
     c->frame = realloc(c->frame, c->params.frame_size > 0 ? c->params.frame_size : 1);
     unsigned char *out = c->frame;
     for (int y = 0; y < c->params.cam.dy; y++)
         for (int x = 0; x < c->params.cam.dx; x++) {
             int rgb[3] = { (37 * x + 11 * y + 17 * number) & 255, (13 * x + 29 * y + 7 * number) & 255,
                            (5 * x * y + 3 * number) & 255 };
+            if (c->colour_correction.correction_type == COLOUR_CORRECTION_ON)
+                correct_colour(&c->colour_correction.matrix, rgb);
             for (int k = 0; k < 3; k++) {
                 count(hists[k], rgb[k]);
                 count(hists[3], rgb[k]);
@@ -442,5 +464,87 @@ unsigned hook_capture_callback(unsigned capture, unsigned context, int pCallback
         return 1;
     c->callback_context = context;
     c->callback = pCallback;
+    return 0;
+}
+
+unsigned get_camera_id(const char *desc) {
+    for (unsigned i = 0; i < num_cameras(); i++)
+        if (strcmp(cameras[i].descr, desc) == 0)
+            return cameras[i].id;
+    return 0;
+}
+
+unsigned set_camera_description(unsigned camera, const char *desc) {
+    CAMERA *c = find_camera(camera);
+    if (!c)
+        return 1;
+    snprintf(c->descr, sizeof c->descr, "%s", desc);
+    return 0;
+}
+
+unsigned get_camera_settings(unsigned camera, CAMERA_SETTINGS *settings) {
+    CAMERA *c = find_camera(camera);
+    if (!c)
+        return 1;
+    memcpy(settings->Description, c->descr, sizeof settings->Description);
+    settings->vertical_flip = c->vertical_flip;
+    return 0;
+}
+
+unsigned set_camera_settings(unsigned camera, CAMERA_SETTINGS *settings) {
+    CAMERA *c = find_camera(camera);
+    if (!c)
+        return 1;
+    snprintf(c->descr, sizeof c->descr, "%.31s", settings->Description);
+    c->vertical_flip = settings->vertical_flip;
+    return 0;
+}
+
+unsigned setup_sync(unsigned camera, unsigned sync, CAPTURE_SYNC_PARAMETERS *params) {
+    CAMERA *c = find_camera(camera);
+    if (!c)
+        return 1;
+    c->sync = sync;
+    c->sync_params = *params;
+    return 0;
+}
+
+unsigned setup_auto_adjust(unsigned capture, CAPTURE_AUTO_ADJUST_PARAMS *params) {
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    c->auto_adjust = *params;
+    return 0;
+}
+
+unsigned get_auto_adjust_params(unsigned capture, CAPTURE_AUTO_ADJUST_PARAMS *params) {
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    *params = c->auto_adjust;
+    return 0;
+}
+
+unsigned setup_colour_correction(unsigned capture, COLOUR_CORRECTION_PARAMS *params) {
+    CAPTURE *c = find_capture(capture);
+    if (!c)
+        return 1;
+    c->colour_correction = *params;
+    return 0;
+}
+
+unsigned read_current_capture_user_data(unsigned capture, CAPTURE_FRAME_USER_DATA *dest, unsigned sz) {
+    CAPTURE *c = find_capture(capture);
+    if (!c || sz > USER_DATA_SIZE)
+        return 1;
+    memcpy(dest->ch, c->user_data, sz);
+    return 0;
+}
+
+unsigned write_current_capture_user_data(unsigned capture, CAPTURE_FRAME_USER_DATA *src, unsigned sz) {
+    CAPTURE *c = find_capture(capture);
+    if (!c || sz > USER_DATA_SIZE)
+        return 1;
+    memcpy(c->user_data, src->ch, sz);
     return 0;
 }
