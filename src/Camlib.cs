@@ -1126,8 +1126,8 @@ namespace Velbetor {
         }
         
         /// <summary>
-        /// Reads sz bytes of the current frame's user data into dest.ch, which gets a 10240-byte
-        /// array when it has none.
+        /// dest.ch gets the whole 10240-byte block, of which the library fills the first sz bytes;
+        /// it gets a new array when it has none.
         /// </summary>
         public unsafe static uint read_current_capture_user_data(uint capture, ref CAPTURE_FRAME_USER_DATA dest, uint sz) {
             nativeCamlib.CAPTURE_FRAME_USER_DATA nativeDest;
