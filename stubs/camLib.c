@@ -333,8 +333,11 @@ unsigned copy_capture_buffer(unsigned capture, unsigned char *buffer, CAPTURE_FR
     CAPTURE *c = find_capture(capture);
     if (!c)
         return 1;
+    /* buffer holds the current set-up's frame_size, which a new set-up may have made smaller
+       than the last frame. */
     if (c->frame)
-        memcpy(buffer, c->frame, c->info.paramset.frame_size);
+        memcpy(buffer, c->frame, c->info.paramset.frame_size < c->params.frame_size
+                                     ? c->info.paramset.frame_size : c->params.frame_size);
     *info = c->info;
     return 0;
 }
