@@ -950,7 +950,7 @@ namespace Velbetor {
             } else {
                 allocSize = uint.MaxValue;
             }
-            pIdent = ((nativeCamlib.CAM_IDENTIFICATION*) Module1.malloc(allocSize));
+            pIdent = (nativeCamlib.CAM_IDENTIFICATION*) NativeMemory.Alloc(allocSize);
             int retVal;
             // The return value is both the status and the number of entries filled. It is read as
             // int so that a zero or negative result skips the copy loop and is passed back
@@ -970,7 +970,7 @@ namespace Velbetor {
             }
             // The native block is freed only after every descr has been copied into a managed
             // string.
-            Module1.free( ((void*) pIdent));
+            NativeMemory.Free(pIdent);
             return ((uint) retVal);
         }
         
@@ -981,12 +981,12 @@ namespace Velbetor {
         /// </summary>
         public unsafe static uint get_camera_description(uint camera, ref string desc, uint descr_len) {
             sbyte* pDesc;
-            pDesc = ((sbyte*) Module1.malloc(descr_len));
+            pDesc = (sbyte*) NativeMemory.Alloc(descr_len);
             int retVal;
             retVal = ((int) get_camera_description_wrap(camera, pDesc, descr_len));
             // A failed call leaves the buffer unwritten, so desc is then empty.
             desc = retVal == 0 ? new String(pDesc) : "";
-            Module1.free( ((void*) pDesc));
+            NativeMemory.Free(pDesc);
             return ((uint) retVal);
         }
         
