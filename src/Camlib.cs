@@ -938,8 +938,6 @@ namespace Velbetor {
         /// The spare fields are never copied and stay as the caller left them.
         /// </summary>
         public unsafe static uint enumerate_cameras(CAM_IDENTIFICATION[] ident, uint num_idents) {
-            int i;
-            nativeCamlib.CAM_IDENTIFICATION* pIdent;
             uint allocSize;
             // The native library fills 72 bytes per entry. 59652323 is the largest count for which
             // count * 72 still fits in a uint (59652323 * 72 = 4294967256). One more entry would
@@ -950,17 +948,15 @@ namespace Velbetor {
             } else {
                 allocSize = uint.MaxValue;
             }
-            pIdent = (nativeCamlib.CAM_IDENTIFICATION*) NativeMemory.Alloc(allocSize);
-            int retVal;
+            nativeCamlib.CAM_IDENTIFICATION* pIdent = (nativeCamlib.CAM_IDENTIFICATION*) NativeMemory.Alloc(allocSize);
             // The return value is both the status and the number of entries filled. It is read as
             // int so that a zero or negative result skips the copy loop and is passed back
             // unchanged.
-            retVal = ((int) enumerate_cameras_wrap(pIdent, num_idents));
-            if((retVal > 0)) {
-                i = 0;
+            int retVal = (int) enumerate_cameras_wrap(pIdent, num_idents);
+            if (retVal > 0) {
                 // The loop runs retVal times, not num_idents times, so the caller's ident array
                 // must hold at least as many entries as the library reports.
-                for (; (i < retVal); i = (i + 1)) {
+                for (int i = 0; i < retVal; i++) {
                     ident[i].id = pIdent[i].id;
                     ident[i].max_capture_size = pIdent[i].max_capture_size;
                     // new String(sbyte*) copies up to the terminating null. The managed string
@@ -971,7 +967,7 @@ namespace Velbetor {
             // The native block is freed only after every descr has been copied into a managed
             // string.
             NativeMemory.Free(pIdent);
-            return ((uint) retVal);
+            return (uint) retVal;
         }
         
         /// <summary>
@@ -980,14 +976,12 @@ namespace Velbetor {
         /// bytes.
         /// </summary>
         public unsafe static uint get_camera_description(uint camera, ref string desc, uint descr_len) {
-            sbyte* pDesc;
-            pDesc = (sbyte*) NativeMemory.Alloc(descr_len);
-            int retVal;
-            retVal = ((int) get_camera_description_wrap(camera, pDesc, descr_len));
+            sbyte* pDesc = (sbyte*) NativeMemory.Alloc(descr_len);
+            uint retVal = get_camera_description_wrap(camera, pDesc, descr_len);
             // A failed call leaves the buffer unwritten, so desc is then empty.
             desc = retVal == 0 ? new String(pDesc) : "";
             NativeMemory.Free(pDesc);
-            return ((uint) retVal);
+            return retVal;
         }
         
         /// <summary>
