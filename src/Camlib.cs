@@ -1,6 +1,5 @@
 namespace Velbetor {
     using System;
-    using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
     
     public class Camlib {
@@ -757,38 +756,30 @@ namespace Velbetor {
         /// Returns the library's status code; the client type selects the native client mode.
         /// </summary>
         [DllImportAttribute("camLib.dll", EntryPoint="open_cam")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint open_cam(CAM_CLIENT_TYPES client_type) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="close_cam")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern void close_cam() ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="reset_cam")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern void reset_cam() ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="num_cameras")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint num_cameras();
         
         [DllImportAttribute("camLib.dll", EntryPoint="alloc_capture")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint alloc_capture(uint camera);
         
         [DllImportAttribute("camLib.dll", EntryPoint="free_capture")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint free_capture (uint capture) ;
         
         /// <summary>
         /// Links one capture to another target given by dest.
         /// </summary>
         [DllImportAttribute("camLib.dll", EntryPoint="chain_capture")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint chain_capture (uint capture, int dest );
         
         [DllImportAttribute("camLib.dll", EntryPoint="capture_control")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint capture_control(uint capture, CAPTURE_CONTROL_TYPES control_type);
         
         /// <summary>
@@ -796,58 +787,45 @@ namespace Velbetor {
         /// the library, so the caller must pass writable storage for it.
         /// </summary>
         [DllImportAttribute("camLib.dll", EntryPoint="setup_capture")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint setup_capture_wrap(uint capture, CAM_OPERATION_MODES cam_mode, double rate, nativeCamlib.CAM_WINDOW* cam, int res, double integration_time, double gain, CAM_CAPTURE_TYPES capture_type, CAM_FORMAT_TYPES cam_format, int* buff_size, nativeCamlib.CAPTURE_IMAGE_ADJUSTMENT* adj) ;
         
         /// <summary>
         /// Private import; all struct arguments are native layouts passed by pointer.
         /// </summary>
         [DllImportAttribute("camLib.dll", EntryPoint="setup_timer_capture")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint setup_timer_capture_wrap(uint capture, double rate, nativeCamlib.DEST_WINDOW* dest, CAM_OPERATION_MODES cam_mode, nativeCamlib.CAM_WINDOW* cam, int res, double integration_time, double gain, nativeCamlib.CAPTURE_IMAGE_ADJUSTMENT* adj) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="reset_capture")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint reset_capture (uint capture) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="start_capture_render")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint start_capture_render_wrap(uint capture, nativeCamlib.DEST_WINDOW* dest) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="stop_capture_render")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint stop_capture_render(uint capture);
         
         [DllImportAttribute("camLib.dll", EntryPoint="capture_occured")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint capture_occured_wrap(uint capture, nativeCamlib.CAPTURE_FRAME_INFO* info) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="capture_overlay")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint capture_overlay(uint capture, CAPTURE_COORDINATE_TYPES coordinate_type, CAPTURE_OVERLAY_TYPES overlay_type, int bitmap_handle, int cx, int cy, uint transparent_colour) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="capture_cursor")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint capture_cursor(uint capture, CAPTURE_COORDINATE_TYPES coordinate_type, CAPTURE_CURSOR_TYPES cursor_type, int cx, int cy, uint cursor_colour, double angl) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="force_capture")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint force_capture(uint capture);
         
         [DllImportAttribute("camLib.dll", EntryPoint="get_capture_params")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint get_capture_params_wrap(uint capture, nativeCamlib.CAPTURE_REQUIREMENT_PARAMS* @params);
         
         [DllImportAttribute("camLib.dll", EntryPoint="get_frame_info")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint get_frame_info_wrap(uint capture, nativeCamlib.CAPTURE_FRAME_INFO* info);
         
         [DllImportAttribute("camLib.dll", EntryPoint="hook_capture_callback")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint hook_capture_callback(uint capture, uint context, int pCallback);
         
         [DllImportAttribute("camLib.dll", EntryPoint="get_capture_camera_id")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint get_capture_camera_id(uint capture);
         
         /// <summary>
@@ -855,35 +833,27 @@ namespace Velbetor {
         /// library writes the frame there and fills info alongside it.
         /// </summary>
         [DllImportAttribute("camLib.dll", EntryPoint="copy_capture_buffer")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint copy_capture_buffer_wrap(uint capture, byte* BufferPtr, nativeCamlib.CAPTURE_FRAME_INFO* info);
         
         [DllImportAttribute("camLib.dll", EntryPoint="flush_capture_buffer")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern uint flush_capture_buffer (uint capture);
         
         [DllImportAttribute("camLib.dll", EntryPoint="setup_auto_adjust")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint setup_auto_adjust_wrap(uint capture, nativeCamlib.CAPTURE_AUTO_ADJUST_PARAMS* @params) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="get_auto_adjust_params")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint get_auto_adjust_params_wrap(uint capture, nativeCamlib.CAPTURE_AUTO_ADJUST_PARAMS* @params) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="setup_sync")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint setup_sync_wrap(uint camera, uint sync, nativeCamlib.CAPTURE_SYNC_PARAMETERS* @params) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="set_capture_render_config")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint set_capture_render_config_wrap(uint capture, nativeCamlib.CAPTURE_RENDER_CONFIG* config) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="get_capture_render_config")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint get_capture_render_config_wrap(uint capture, nativeCamlib.CAPTURE_RENDER_CONFIG* config) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="setup_colour_correction")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint setup_colour_correction_wrap(uint capture, nativeCamlib.COLOUR_CORRECTION_PARAMS* @params) ;
         
         /// <summary>
@@ -891,7 +861,6 @@ namespace Velbetor {
         /// it.
         /// </summary>
         [DllImportAttribute("camLib.dll", EntryPoint="read_current_capture_user_data")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint read_current_capture_user_data_wrap(uint capture, nativeCamlib.CAPTURE_FRAME_USER_DATA* dest, uint sz) ;
         
         /// <summary>
@@ -899,38 +868,30 @@ namespace Velbetor {
         /// block.
         /// </summary>
         [DllImportAttribute("camLib.dll", EntryPoint="write_current_capture_user_data")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint write_current_capture_user_data_wrap(uint capture, nativeCamlib.CAPTURE_FRAME_USER_DATA* src, uint sz) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="get_camera_settings")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint get_camera_settings_wrap(uint camera, nativeCamlib.CAMERA_SETTINGS* settings) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="set_camera_settings")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint set_camera_settings_wrap(uint camera, nativeCamlib.CAMERA_SETTINGS* settings) ;
         
         [DllImportAttribute("camLib.dll", EntryPoint="set_register")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         public static extern void set_register(uint camera, byte reg, ushort data);
         
         /// <summary>
         /// num_idents tells the library how many entries pIdent can hold.
         /// </summary>
         [DllImportAttribute("camLib.dll", EntryPoint="enumerate_cameras")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint enumerate_cameras_wrap(nativeCamlib.CAM_IDENTIFICATION* ident, uint num_idents);
         
         [DllImportAttribute("camLib.dll", EntryPoint="get_camera_id")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint get_camera_id_wrap(sbyte* desc);
         
         [DllImportAttribute("camLib.dll", EntryPoint="get_camera_description")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint get_camera_description_wrap(uint camera, sbyte* desc, uint descr_len);
         
         [DllImportAttribute("camLib.dll", EntryPoint="set_camera_description")]
-        [MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern unsafe uint set_camera_description_wrap(uint camera, sbyte* desc);
         /// <summary>
         /// Managed entry point for enumerate_cameras. It allocates a native array of num_idents
