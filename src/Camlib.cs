@@ -424,10 +424,6 @@ namespace Velbetor {
         [StructLayout(LayoutKind.Sequential, Pack=8)]
         public struct CAPTURE_AUTO_ADJUST_PARAMS {
             
-            /// <summary>
-            /// exposure must stay the first field. The conversion code casts a pointer to the whole
-            /// struct to a pointer to this member.
-            /// </summary>
             public CAPTURE_AUTO_EXPOSURE_PARAMS exposure;
             
             public CAPTURE_AUTO_ADJUST_MODES adjust_mode;
@@ -1124,10 +1120,7 @@ namespace Velbetor {
             managed.adjust_mode = ((CAPTURE_AUTO_ADJUST_MODES)(native->adjust_mode));
             managed.max_threshold = native->max_threshold;
             managed.min_threshold = native->min_threshold;
-            // The adjust-params pointer is reinterpreted as an exposure-params pointer. This only
-            // works while exposure is the first member of the native CAPTURE_AUTO_ADJUST_PARAMS,
-            // so that member must stay first.
-            convertNativeToManaged(ref managed.exposure, ((nativeCamlib.CAPTURE_AUTO_EXPOSURE_PARAMS*)(native)));
+            convertNativeToManaged(ref managed.exposure, &native->exposure);
 
         }
         
